@@ -23,7 +23,7 @@ public class PlayerJump : MonoBehaviour //Cette classe-ci contient tout ce qui e
 
     private bool groundFlag = true;
 
-    private float jumpBoost;
+    private float jumpBoost = 32f; // jumpForce + 12, the launch off a bounceable enemy
 
     public Coroutine coroutine;
     public Coroutine coroutineshort;
