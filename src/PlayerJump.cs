@@ -69,7 +69,7 @@ public class PlayerJump : MonoBehaviour //Cette classe-ci contient tout ce qui e
         }
         // Coyote and buffer windows are both 0.15 s. With a 0.02 s physics step that is about 7
         // steps each.
-        if (coyoteTimeCounter > 0f && jumpBufferCounter > 0f && groundFlag)
+        if (coyoteTimeCounter > 0f && jumpBufferCounter > 0f)
         {
             jumpBufferCounter = 0f;
 
