@@ -116,8 +116,6 @@ namespace UnityEngine
     public struct Color
     {
         public float r;
-        public float g;
-        public float b;
         public float a;
 
         public static Color red => new Color { r = 1, a = 1 };
