@@ -119,7 +119,7 @@ public class PlayerJump : MonoBehaviour //Cette classe-ci contient tout ce qui e
     /// The follower jumps 0.1 s after the lead, and only if it is still grounded then. It always
     /// uses jumpForce, so only the lead gets the bounce boost.
     /// </summary>
-    public IEnumerator Jump(bool isLeader, float truc)
+    public IEnumerator Jump(bool isLeader, float jumpVelocity)
     {      
         if (isLeader)
         {
@@ -127,7 +127,7 @@ public class PlayerJump : MonoBehaviour //Cette classe-ci contient tout ce qui e
             if (!pVars.isSwinging)
             {
                 pVars.animLead.SetBool("IsJumping", true);
-                JJump(pVars.rbLead, truc); //Le leader saute
+                JJump(pVars.rbLead, jumpVelocity); //Le leader saute
             }   
         }
         else
