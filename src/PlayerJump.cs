@@ -75,8 +75,8 @@ public class PlayerJump : MonoBehaviour //Cette classe-ci contient tout ce qui e
 
             if (pVars.CheckWhatsBeneath(pVars.collLead).value == LayerMask.NameToLayer("BounceableEnnemy"))
             {
-                // Standing on a bounceable enemy launches at 20 + 12 = 32 instead of 20.
-                StartCoroutine(Jump(isLeader, jumpForce + 12));
+                // Standing on a bounceable enemy launches at jumpBoost, 32, instead of 20.
+                StartCoroutine(Jump(isLeader, jumpBoost));
             }
             else
             {
