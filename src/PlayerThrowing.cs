@@ -131,12 +131,12 @@ public class PlayerThrowing : MonoBehaviour
     /// </summary>
     public IEnumerator AbortThrow()
     {
-        float traveledDistance = 0;
+        float traveledAngle = 0;
         Vector3 baseVector = pVars.tfLead.position - pVars.tfFollow.position;
-        while (traveledDistance < 360)
+        while (traveledAngle < 360)
         {
             yield return new WaitForEndOfFrame();
-            traveledDistance += Vector3.Angle(pVars.tfLead.position - pVars.tfFollow.position, baseVector);
+            traveledAngle += Vector3.Angle(pVars.tfLead.position - pVars.tfFollow.position, baseVector);
             baseVector = pVars.tfLead.position - pVars.tfFollow.position;
             if (isThrown == false)
                 yield break;
