@@ -114,14 +114,14 @@ public class PlayerVars : MonoBehaviour
         isPulling = false;
     }
 
-    public void FindComponentsForDuo(Transform tfPlayerVars, ref Transform tf, ref Rigidbody2D rb, ref Collider2D coll, ref SpriteRenderer sr, ref Animator anim, ref DistanceJoint2D joint)
+    public void FindComponentsForDuo(Transform tfCharacter, ref Transform tf, ref Rigidbody2D rb, ref Collider2D coll, ref SpriteRenderer sr, ref Animator anim, ref DistanceJoint2D joint)
     {
-        tf = tfPlayerVars;
-        rb = tfPlayerVars.GetComponent<Rigidbody2D>();
-        coll = tfPlayerVars.GetComponent<Collider2D>();
-        sr = tfPlayerVars.GetComponent<SpriteRenderer>();
-        anim = tfPlayerVars.GetComponent<Animator>();
-        joint = tfPlayerVars.GetComponent<DistanceJoint2D>();
+        tf = tfCharacter;
+        rb = tfCharacter.GetComponent<Rigidbody2D>();
+        coll = tfCharacter.GetComponent<Collider2D>();
+        sr = tfCharacter.GetComponent<SpriteRenderer>();
+        anim = tfCharacter.GetComponent<Animator>();
+        joint = tfCharacter.GetComponent<DistanceJoint2D>();
         // Joints start disabled so the characters are not tied together until the rope is used.
         joint.enabled = false;
     }
